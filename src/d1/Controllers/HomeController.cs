@@ -1,0 +1,130 @@
+using System;
+using System.Data.Linq;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.IO;
+using d1.Models;
+
+namespace d1.Controllers
+{
+    public class HomeController : Controller
+    {
+        webdbDataContext dc = new webdbDataContext();
+
+        public ActionResult Index()
+        {
+            return View();
+        }
+        public ActionResult aboutus()
+        {
+            return View();
+        }
+        public ActionResult client()
+        {
+            return View();
+        }
+        public ActionResult contactus()
+        {
+            return View();
+        }
+        public ActionResult portfolio()
+        {
+            return View(dc.portfolios.ToList());
+        }
+        public ActionResult services()
+        {
+            return View();
+        }
+
+        public ActionResult download()
+        {
+            return View();
+        }
+        public ActionResult addimage()
+        {
+            return View();
+        }
+
+
+        public ActionResult Login1()
+        {
+            return View();
+        }
+        public ActionResult admin()
+        {
+            return View();
+        }
+        public ActionResult LoginValidate()
+        {
+            String n = Request["username"];
+            String p = Request["password"];
+            try
+            {
+                webs w = dc.webs.First(a => a.username == n && a.password == p);
+                if (w.type == "admin")
+                {
+                    Session["login"] = "Login";
+                    return RedirectToAction("admin");
+                }
+                else
+                {
+                    Session["login"] = "Login";
+                    return RedirectToAction("download");
+                }
+            }
+            catch
+            {
+                ViewBag.message = "Invalid";
+                return RedirectToAction("Login1");
+            }
+        }
+
+        public ActionResult logout()
+        {
+            Session["login"] = "NULL";
+            return RedirectToAction("Index");
+        }
+
+        public ActionResult Logout()
+        {
+            Session["login"] = "NULL";
+            return RedirectToAction("Index");
+        }
+
+
+        public ActionResult check(HttpPostedFileBase file)
+        {
+            string filename = "";
+            string path = "";
+            if (file != null)
+            {
+                filename = System.IO.Path.GetFileName(file.FileName);
+                path = System.IO.Path.Combine(Server.MapPath("~/images"), filename);
+                file.SaveAs(path);
+            }
+            string fpath = "~/images/" + filename;
+
+            portfolio p1 = new portfolio();
+            p1.desc = Request["desc"];
+            p1.pic = fpath;
+
+            dc.portfolios.InsertOnSubmit(p1);
+            dc.SubmitChanges();
+            return RedirectToAction("admin");
+        }
+        public ActionResult adduser()
+        {
+            webs w1 = new webs();
+            w1.username = Request["username"];
+            w1.password = Request["password"];
+            w1.type = Request["type"];
+
+            dc.webs.InsertOnSubmit(w1);
+            dc.SubmitChanges();
+
+            return RedirectToAction("admin");
+        }
+
+    }
+}
