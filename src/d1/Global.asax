@@ -1,0 +1,1 @@
+<%@ Application Inherits="d1.MvcApplication" Language="C#" %>
