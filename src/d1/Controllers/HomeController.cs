@@ -86,12 +86,6 @@ namespace d1.Controllers
             return RedirectToAction("Index");
         }
 
-        public ActionResult Logout()
-        {
-            Session["login"] = "NULL";
-            return RedirectToAction("Index");
-        }
-
 
         public ActionResult check(HttpPostedFileBase file)
         {
