@@ -40,7 +40,7 @@ namespace d1.Controllers
                 else
                 {
                     Session["login"] = "Login";
-                    return RedirectToAction("download");
+                    return RedirectToAction("download", "Home");
                 }
             }
             catch 
