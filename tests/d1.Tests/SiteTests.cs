@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using Xunit;
+
+namespace d1.Tests
+{
+    // Talks HTTP to the site started by start.sh (test.sh starts it); redirects are not followed.
+    public class SiteTests
+    {
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri("http://127.0.0.1:8080/") };
+        static readonly string run = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        static string Get(string path, HttpStatusCode status = HttpStatusCode.OK)
+        {
+            var response = client.GetAsync(path).Result;
+            Assert.Equal(status, response.StatusCode);
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        static string Location(HttpResponseMessage response)
+        {
+            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            return response.Headers.Location.OriginalString;
+        }
+
+        static string Post(string path, params string[] form)
+        {
+            var body = new StringBuilder();
+            for (int i = 0; i < form.Length; i += 2)
+                body.Append(i == 0 ? "" : "&").Append(form[i]).Append('=').Append(Uri.EscapeDataString(form[i + 1]));
+            return Location(client.PostAsync(path, new StringContent(body.ToString(), Encoding.UTF8, "application/x-www-form-urlencoded")).Result);
+        }
+
+        static string Upload(string name, byte[] bytes, string desc)
+        {
+            var form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(bytes), "file", name);
+            form.Add(new StringContent(desc), "desc");
+            return Location(client.PostAsync("Home/check", form).Result);
+        }
+
+        [Fact]
+        public void EveryPageRendersItsView()
+        {
+            string[] pages = {
+                "Home/Index", "Home", "aboutus", "About us", "client", "Clients", "contactus", "Contact us",
+                "services", "Services", "download", "Download", "addimage", "Add image", "Login1", "Login", "admin", "Admin",
+                "admin/Index", "Administration", "admin/Login1", "Admin login", "admin/admin", "Admin area" };
+            for (int i = 0; i < pages.Length; i += 2)
+            {
+                var path = pages[i].Contains("/") ? pages[i] : "Home/" + pages[i];
+                Assert.Contains("<h2>" + pages[i + 1] + "</h2>", Get(path));
+            }
+        }
+
+        [Fact]
+        public void LogoutGoesBackToIndex()
+        {
+            Assert.Equal("/", Location(client.GetAsync("Home/logout").Result));
+            Assert.Equal("/", Location(client.GetAsync("Home/Logout").Result));
+            Assert.Equal("/admin", Location(client.GetAsync("admin/logout").Result));
+        }
+
+        [Fact]
+        public void AddUserAddsAUserWhoCanLogIn()
+        {
+            Assert.Equal("/Home/admin", Post("Home/adduser", "username", "new" + run, "password", "pw", "type", "user"));
+            Assert.Equal("/Home/download", Post("Home/LoginValidate", "username", "new" + run, "password", "pw"));
+        }
+
+        [Fact]
+        public void LoginSendsEachTypeToItsPage()
+        {
+            Post("Home/adduser", "username", "boss" + run, "password", "secret", "type", "admin");
+            Post("Home/adduser", "username", "user" + run, "password", "secret", "type", "client");
+            Assert.Equal("/Home/admin", Post("Home/LoginValidate", "username", "boss" + run, "password", "secret"));
+            Assert.Equal("/Home/download", Post("Home/LoginValidate", "username", "user" + run, "password", "secret"));
+            Assert.Equal("/Home/Login1", Post("Home/LoginValidate", "username", "boss" + run, "password", "wrong"));
+            Assert.Equal("/Home/Login1", Post("Home/LoginValidate", "username", "nobody" + run, "password", "secret"));
+        }
+
+        [Fact]
+        public void AdminLoginSendsEachTypeToItsPage()
+        {
+            Post("Home/adduser", "username", "chief" + run, "password", "secret", "type", "admin");
+            Post("Home/adduser", "username", "guest" + run, "password", "secret", "type", "client");
+            Assert.Equal("/admin/admin", Post("admin/LoginCheck", "username", "chief" + run, "password", "secret"));
+            Assert.Equal("/Home/download", Post("admin/LoginCheck", "username", "guest" + run, "password", "secret"));
+            Assert.Equal("/admin/Login1", Post("admin/LoginCheck", "username", "chief" + run, "password", "wrong"));
+        }
+
+        [Fact]
+        public void UploadSavesTheFileInImages()
+        {
+            var bytes = Encoding.ASCII.GetBytes("upload " + run);
+            Assert.Equal("/Home/admin", Upload("up" + run + ".png", bytes, "Upload " + run));
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/d1/images/up" + run + ".png")));
+        }
+
+        [Fact]
+        public void PortfolioListsEveryUploadedImage()
+        {
+            var first = Encoding.ASCII.GetBytes("first " + run);
+            Upload("first" + run + ".png", first, "First " + run);
+            Upload("second" + run + ".png", Encoding.ASCII.GetBytes("second"), "Second " + run);
+            var page = Get("Home/portfolio");
+            Assert.Contains("<img src=\"/images/first" + run + ".png\"", page);
+            Assert.Contains("Second " + run, page);
+            Assert.Equal(first, client.GetByteArrayAsync("images/first" + run + ".png").Result);
+        }
+    }
+}
