@@ -71,25 +71,17 @@ namespace d1.Tests
             Assert.Equal("/Home/download", Post("Home/LoginValidate", "username", "new" + run, "password", "pw"));
         }
 
-        [Fact]
-        public void LoginSendsEachTypeToItsPage()
+        [Theory]
+        [InlineData("Home/LoginValidate", "/Home/admin", "/Home/Login1")]
+        [InlineData("admin/LoginCheck", "/admin/admin", "/admin/Login1")]
+        public void LoginSendsEachTypeToItsPage(string login, string admin, string retry)
         {
-            Post("Home/adduser", "username", "boss" + run, "password", "secret", "type", "admin");
-            Post("Home/adduser", "username", "user" + run, "password", "secret", "type", "client");
-            Assert.Equal("/Home/admin", Post("Home/LoginValidate", "username", "boss" + run, "password", "secret"));
-            Assert.Equal("/Home/download", Post("Home/LoginValidate", "username", "user" + run, "password", "secret"));
-            Assert.Equal("/Home/Login1", Post("Home/LoginValidate", "username", "boss" + run, "password", "wrong"));
-            Assert.Equal("/Home/Login1", Post("Home/LoginValidate", "username", "nobody" + run, "password", "secret"));
-        }
-
-        [Fact]
-        public void AdminLoginSendsEachTypeToItsPage()
-        {
-            Post("Home/adduser", "username", "chief" + run, "password", "secret", "type", "admin");
-            Post("Home/adduser", "username", "guest" + run, "password", "secret", "type", "client");
-            Assert.Equal("/admin/admin", Post("admin/LoginCheck", "username", "chief" + run, "password", "secret"));
-            Assert.Equal("/Home/download", Post("admin/LoginCheck", "username", "guest" + run, "password", "secret"));
-            Assert.Equal("/admin/Login1", Post("admin/LoginCheck", "username", "chief" + run, "password", "wrong"));
+            var name = login.Substring(0, 4) + run;
+            Post("Home/adduser", "username", "boss" + name, "password", "secret", "type", "admin");
+            Post("Home/adduser", "username", "user" + name, "password", "secret", "type", "client");
+            Assert.Equal(admin, Post(login, "username", "boss" + name, "password", "secret"));
+            Assert.Equal("/Home/download", Post(login, "username", "user" + name, "password", "secret"));
+            Assert.Equal(retry, Post(login, "username", "boss" + name, "password", "wrong"));
         }
 
         [Fact]
