@@ -13,10 +13,10 @@ namespace d1.Tests
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri("http://127.0.0.1:8080/") };
         static readonly string run = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        static string Get(string path, HttpStatusCode status = HttpStatusCode.OK)
+        static string Get(string path)
         {
             var response = client.GetAsync(path).Result;
-            Assert.Equal(status, response.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             return response.Content.ReadAsStringAsync().Result;
         }
 
