@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -42,9 +43,17 @@ namespace d1.Tests
             return Location(client.PostAsync("Home/check", form).Result);
         }
 
+        // test.sh starts on a new store, where the first admin may be added with no login; later calls log in as that admin.
+        static void LogInAsAdmin()
+        {
+            Post("Home/adduser", "username", "boss" + run, "password", "secret", "type", "admin");
+            Assert.Equal("/Home/admin", Post("Home/LoginValidate", "username", "boss" + run, "password", "secret"));
+        }
+
         [Fact]
         public void EveryPageRendersItsView()
         {
+            LogInAsAdmin();
             string[] pages = {
                 "Home/Index", "Home", "aboutus", "About us", "client", "Clients", "contactus", "Contact us",
                 "services", "Services", "download", "Download", "addimage", "Add image", "Login1", "Login", "admin", "Admin",
@@ -67,8 +76,30 @@ namespace d1.Tests
         [Fact]
         public void AddUserAddsAUserWhoCanLogIn()
         {
+            LogInAsAdmin();
             Assert.Equal("/Home/admin", Post("Home/adduser", "username", "new" + run, "password", "pw", "type", "user"));
             Assert.Equal("/Home/download", Post("Home/LoginValidate", "username", "new" + run, "password", "pw"));
+            using (var db = new SqlConnection("Data Source=127.0.0.1,1433;Initial Catalog=Website;User ID=d1;Password=d1"))
+            {
+                db.Open();
+                var query = new SqlCommand("SELECT password FROM dbo.web WHERE username = @n", db);
+                query.Parameters.AddWithValue("@n", "new" + run);
+                Assert.NotEqual("pw", query.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void OnlyAnAdminReachesTheAdminArea()
+        {
+            LogInAsAdmin();
+            Post("Home/adduser", "username", "plain" + run, "password", "pw", "type", "client");
+            Post("Home/LoginValidate", "username", "plain" + run, "password", "pw");
+            Assert.Equal("/Home/Login1", Location(client.GetAsync("Home/admin").Result));
+            Assert.Equal("/Home/Login1", Location(client.GetAsync("Home/addimage").Result));
+            Assert.Equal("/admin/Login1", Location(client.GetAsync("admin/admin").Result));
+            Assert.Equal("/Home/Login1", Upload("plain" + run + ".png", Encoding.ASCII.GetBytes("plain"), "Plain " + run));
+            Assert.Equal("/Home/Login1", Post("Home/adduser", "username", "more" + run, "password", "pw", "type", "admin"));
+            Assert.Equal("/Home/Login1", Post("Home/LoginValidate", "username", "more" + run, "password", "pw"));
         }
 
         [Theory]
@@ -77,6 +108,7 @@ namespace d1.Tests
         public void LoginSendsEachTypeToItsPage(string login, string admin, string retry)
         {
             var name = login.Substring(0, 4) + run;
+            LogInAsAdmin();
             Post("Home/adduser", "username", "boss" + name, "password", "secret", "type", "admin");
             Post("Home/adduser", "username", "user" + name, "password", "secret", "type", "client");
             Assert.Equal(admin, Post(login, "username", "boss" + name, "password", "secret"));
@@ -87,14 +119,21 @@ namespace d1.Tests
         [Fact]
         public void UploadSavesTheFileInImages()
         {
+            LogInAsAdmin();
+            var images = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/d1/images");
             var bytes = Encoding.ASCII.GetBytes("upload " + run);
             Assert.Equal("/Home/admin", Upload("up" + run + ".png", bytes, "Upload " + run));
-            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/d1/images/up" + run + ".png")));
+            Assert.Equal("/Home/admin", Upload("up" + run + ".png", Encoding.ASCII.GetBytes("again"), "Again " + run));
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(images, "up" + run + ".png")));
+            Assert.Equal(2, Directory.GetFiles(images, "*up" + run + ".png").Length);
+            Assert.Equal("/Home/addimage", Upload("up" + run + ".txt", bytes, "Text " + run));
+            Assert.False(File.Exists(Path.Combine(images, "up" + run + ".txt")));
         }
 
         [Fact]
         public void PortfolioListsEveryUploadedImage()
         {
+            LogInAsAdmin();
             var first = Encoding.ASCII.GetBytes("first " + run);
             Upload("first" + run + ".png", first, "First " + run);
             Upload("second" + run + ".png", Encoding.ASCII.GetBytes("second"), "Second " + run);

@@ -11,6 +11,7 @@ namespace d1.Controllers
     public class HomeController : Controller
     {
         webdbDataContext dc = new webdbDataContext();
+        static readonly string[] images = { ".jpg", ".jpeg", ".png", ".gif", ".bmp" };
 
         public ActionResult Index()
         {
@@ -43,6 +44,8 @@ namespace d1.Controllers
         }
         public ActionResult addimage()
         {
+            if (!Account.IsAdmin(Session, dc))
+                return RedirectToAction("Login1");
             return View();
         }
 
@@ -53,6 +56,8 @@ namespace d1.Controllers
         }
         public ActionResult admin()
         {
+            if (!Account.IsAdmin(Session, dc))
+                return RedirectToAction("Login1");
             return View();
         }
         public ActionResult LoginValidate()
@@ -61,10 +66,10 @@ namespace d1.Controllers
             String p = Request["password"];
             try
             {
-                webs w = dc.webs.First(a => a.username == n && a.password == p);
+                webs w = dc.webs.Where(a => a.username == n).AsEnumerable().First(a => Account.Verify(p, a.password));
                 if (w.type == "admin")
                 {
-                    Session["login"] = "Login";
+                    Session["login"] = "admin";
                     return RedirectToAction("admin");
                 }
                 else
@@ -89,12 +94,21 @@ namespace d1.Controllers
 
         public ActionResult check(HttpPostedFileBase file)
         {
+            if (!Account.IsAdmin(Session, dc))
+                return RedirectToAction("Login1");
             string filename = "";
             string path = "";
             if (file != null)
             {
                 filename = System.IO.Path.GetFileName(file.FileName);
+                if (!images.Contains(System.IO.Path.GetExtension(filename).ToLowerInvariant()))
+                    return RedirectToAction("addimage");
                 path = System.IO.Path.Combine(Server.MapPath("~/images"), filename);
+                if (System.IO.File.Exists(path))
+                {
+                    filename = Guid.NewGuid().ToString("N") + "-" + filename;
+                    path = System.IO.Path.Combine(Server.MapPath("~/images"), filename);
+                }
                 file.SaveAs(path);
             }
             string fpath = "~/images/" + filename;
@@ -109,9 +123,11 @@ namespace d1.Controllers
         }
         public ActionResult adduser()
         {
+            if (!Account.IsAdmin(Session, dc))
+                return RedirectToAction("Login1");
             webs w1 = new webs();
             w1.username = Request["username"];
-            w1.password = Request["password"];
+            w1.password = Account.Hash(Request["password"]);
             w1.type = Request["type"];
 
             dc.webs.InsertOnSubmit(w1);

@@ -22,6 +22,8 @@ namespace d1.Controllers
 
         public ActionResult admin()
         {
+            if (!Account.IsAdmin(Session, dc))
+                return RedirectToAction("Login1");
             return View();
         }
 
@@ -31,10 +33,10 @@ namespace d1.Controllers
             String p = Request["password"];
             try
             {
-                webs w = dc.webs.First(a => a.username == n && a.password == p);
+                webs w = dc.webs.Where(a => a.username == n).AsEnumerable().First(a => Account.Verify(p, a.password));
                 if (w.type == "admin")
                 {
-                    Session["login"] = "Login";
+                    Session["login"] = "admin";
                     return RedirectToAction("admin");
                 }
                 else
