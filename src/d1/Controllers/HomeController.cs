@@ -103,12 +103,9 @@ namespace d1.Controllers
                 filename = System.IO.Path.GetFileName(file.FileName);
                 if (!images.Contains(System.IO.Path.GetExtension(filename).ToLowerInvariant()))
                     return RedirectToAction("addimage");
-                path = System.IO.Path.Combine(Server.MapPath("~/images"), filename);
-                if (System.IO.File.Exists(path))
-                {
+                if (System.IO.File.Exists(System.IO.Path.Combine(Server.MapPath("~/images"), filename)))
                     filename = Guid.NewGuid().ToString("N") + "-" + filename;
-                    path = System.IO.Path.Combine(Server.MapPath("~/images"), filename);
-                }
+                path = System.IO.Path.Combine(Server.MapPath("~/images"), filename);
                 file.SaveAs(path);
             }
             string fpath = "~/images/" + filename;
