@@ -11,7 +11,7 @@ namespace d1.Controllers
     public class HomeController : Controller
     {
         webdbDataContext dc = new webdbDataContext();
-        static readonly string[] images = { ".jpg", ".jpeg", ".png", ".gif", ".bmp" };
+        static readonly string[] imageExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp" };
 
         public ActionResult Index()
         {
@@ -101,7 +101,7 @@ namespace d1.Controllers
             if (file != null)
             {
                 filename = System.IO.Path.GetFileName(file.FileName);
-                if (!images.Contains(System.IO.Path.GetExtension(filename).ToLowerInvariant()))
+                if (!imageExtensions.Contains(System.IO.Path.GetExtension(filename).ToLowerInvariant()))
                     return RedirectToAction("addimage");
                 if (System.IO.File.Exists(System.IO.Path.Combine(Server.MapPath("~/images"), filename)))
                     filename = Guid.NewGuid().ToString("N") + "-" + filename;
